@@ -1,0 +1,6 @@
+/// <summary>
+/// The gamepad cursor panel.
+/// </summary>
+public class GamepadUI : BaseUI
+{
+}

@@ -1,0 +1,4 @@
+public static class GlobalJoystickHandler
+{
+    public static bool EnableSimCursor = false;
+}

@@ -1,0 +1,4 @@
+public static class JoystickConfigManager
+{
+    public static bool ms_JoystickEnabled = false;
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// One notice of data/notice.json.
+/// </summary>
+public class PopupData
+{
+    public string title;
+    public string content;
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// The notices panel.
+/// </summary>
+public class PopupUI : BaseUI
+{
+    public PopupData[] popupData;
+    public bool isNotice;
+}
