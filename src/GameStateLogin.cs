@@ -53,6 +53,8 @@ public class GameStateLogin : GameStateBase
         GUIGlobalEventHandler.Instance().OnRegisterAccountRet += OnRegisterAccountRet;
         GUIGlobalEventHandler.Instance().OnAlterAccountRet += OnAlterAccountReq;
         GlobalEvent.Instance().OnAlterAccountRst += OnAlterAccountRst;
+        GlobalEvent.Instance().OnRandomStrCheck += HandleOnRandomStrCheck;
+        GlobalEvent.Instance().OnLoginSucceeded += HandleonLoginSucceeded;
 
         ComponentSingleton<MSGBoxUI>.Ins.Hide(true);
         ComponentSingleton<LoginUI>.Ins.Show();
@@ -311,6 +313,8 @@ public class GameStateLogin : GameStateBase
         GUIGlobalEventHandler.Instance().OnRegisterAccountRet -= OnRegisterAccountRet;
         GUIGlobalEventHandler.Instance().OnAlterAccountRet -= OnAlterAccountReq;
         GlobalEvent.Instance().OnAlterAccountRst -= OnAlterAccountRst;
+        GlobalEvent.Instance().OnRandomStrCheck -= HandleOnRandomStrCheck;
+        GlobalEvent.Instance().OnLoginSucceeded -= HandleonLoginSucceeded;
     }
     private void HandleOnRandomStrCheck(uint uiPlayerID,
                                 byte[] randStr1,
@@ -358,8 +362,6 @@ public class GameStateLogin : GameStateBase
     {
         m_IsLoginMsgBack = true;
         GameInfo.Instance().Queuing = false;
-        m_strUserName = PlayerPrefs.GetString(E_LOCAL_DATA.account.ToString());
-        m_strPassWord = PlayerPrefs.GetString(E_LOCAL_DATA.password.ToString());
         OnlineRst rst = (OnlineRst)onlineRst;
 
         switch (rst)
@@ -594,6 +596,7 @@ public class GameStateLogin : GameStateBase
                     m_loginElapsedTime = 0;
                     m_strUserName = strGuestAccount;
                     m_strPassWord = strGuestPassword;
+                    MsgHead.hash_passwd(m_strUserName, m_strPassWord, ref m_hashedPwd);
                     GameDirector.Instance().Network.StartLoginProcedure(m_strUserName, m_strPassWord, platformtype, m_token);
                 }
                 else

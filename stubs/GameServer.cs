@@ -144,6 +144,8 @@ public class GameServer
                     if (req.alterpasswd)
                         account.password = req.newpasswd;
                     s_accounts[req.newname] = account;
+                    if (s_verified.Remove(req.oldName))
+                        s_verified.Add(req.newname);
                     Send(s, new GCAlterAccountRst { alterSucc = true, newname = req.newname, newpasswd = account.password });
                 }
                 else
