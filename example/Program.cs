@@ -176,17 +176,14 @@ public static class Program
         return ((PropertyInfo)member).GetValue(target);
     }
 
-    /// <summary>Prints each public field and property, but the engine's own.</summary>
+    /// <summary>Prints each public field and property.</summary>
     static void PrintAll(object target)
     {
         Type type = target as Type ?? target.GetType();
         Console.WriteLine("[" + type.Name + "]");
         BindingFlags flags = BindingFlags.Public | BindingFlags.Static | (target is Type ? 0 : BindingFlags.Instance);
         foreach (MemberInfo member in type.GetFields(flags).Cast<MemberInfo>().Concat(type.GetProperties(flags)))
-        {
-            if (member.DeclaringType.Namespace != "UnityEngine")
-                Console.WriteLine("  " + member.Name + " = " + Format(GetValue(member, target)));
-        }
+            Console.WriteLine("  " + member.Name + " = " + Format(GetValue(member, target)));
     }
 
     static string Format(object value)

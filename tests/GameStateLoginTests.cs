@@ -125,8 +125,7 @@ public class GameStateLoginTests : Scene
     {
         var closed = new TcpListener(IPAddress.Loopback, 0);
         closed.Start();
-        foreach (ServerListItemConfig config in AssetBundleDownloader.Instance().serverConfigList)
-            config.port = ((IPEndPoint)closed.LocalEndpoint).Port;
+        PointServersAt(((IPEndPoint)closed.LocalEndpoint).Port);
         closed.Stop();
         Run(0.05f);
 
@@ -147,8 +146,7 @@ public class GameStateLoginTests : Scene
     {
         var silent = new TcpListener(IPAddress.Loopback, 0);
         silent.Start();
-        foreach (ServerListItemConfig config in AssetBundleDownloader.Instance().serverConfigList)
-            config.port = ((IPEndPoint)silent.LocalEndpoint).Port;
+        PointServersAt(((IPEndPoint)silent.LocalEndpoint).Port);
         Run(0.05f);
 
         GUIGlobalEventHandler.Instance().OnStartBtnClick("a", "b");

@@ -41,8 +41,7 @@ public class Scene : IDisposable
         GameServer.ActiveCode = string.Empty;
         GameInfo.ENABLE_BIND_ACCOUNT = false;
         Logger.ms_bEnabled = true;
-        foreach (ServerListItemConfig config in AssetBundleDownloader.Instance().serverConfigList)
-            config.port = server.port;
+        PointServersAt(server.port);
         Console.SetOut(TextWriter.Synchronized(m_output));
 
         new GameObject("GameDirector").AddComponent<GameDirector>();
@@ -54,6 +53,13 @@ public class Scene : IDisposable
     {
         object collection = type.GetField(field, BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
         collection.GetType().GetMethod("Clear").Invoke(collection, null);
+    }
+
+    /// <summary>Points every server of the list at the port, for the next time Login is entered.</summary>
+    protected static void PointServersAt(int port)
+    {
+        foreach (ServerListItemConfig config in AssetBundleDownloader.Instance().serverConfigList)
+            config.port = port;
     }
 
     public void Dispose()
