@@ -40,9 +40,7 @@ public static class AssetBundleHelper
         AssetBundleDownloader downloader = AssetBundleDownloader.Instance();
         if (new Version(Application.version) >= new Version(downloader.apkVersion))
             return;
-        string text = StringTable.GetString(EStrCategory.OperationFeedback, APK_UPDATE_STR_ID) ?? APK_UPDATE_STR_ID.ToString();
-        MSGBoxUI box = ComponentSingleton<MSGBoxUI>.Ins;
-        box.CreateMsgBox(MSGBoxUI.MSGTYPE.ONLY_OK, text);
-        box.delegateOnOK = () => Application.OpenURL(downloader.apkUrl);
+        Helper.showOpMsg(APK_UPDATE_STR_ID);
+        ComponentSingleton<MSGBoxUI>.Ins.delegateOnOK = () => Application.OpenURL(downloader.apkUrl);
     }
 }
