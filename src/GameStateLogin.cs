@@ -211,7 +211,7 @@ public class GameStateLogin : GameStateBase
 
         int lastServerIdx = PlayerPrefs.GetInt(E_LOCAL_DATA.server_idx.ToString());
         // 不存在上次服务器，则使用最后一个服务器
-        if (lastServerIdx <= 0 || lastServerIdx > m_serverList.Length)
+        if (lastServerIdx <= 0)
         {
             int recommendSrvId =  AssetBundleHelper.getRecommendServerIndex();
             if (AssetBundleHelper.getRecommendServerIndex() > 0)
@@ -397,9 +397,13 @@ public class GameStateLogin : GameStateBase
             case OnlineRst.PlatfromCheckError:
                 break;
             case OnlineRst.AccountNotExist:
+                m_loginElapsedTime = -1;
+                ComponentSingleton<UILoadingUI>.Ins.Hide(true);
                 Helper.showOpMsg(onlineRst);
                 break;
             case OnlineRst.PasswordError:
+                m_loginElapsedTime = -1;
+                ComponentSingleton<UILoadingUI>.Ins.Hide(true);
                 Helper.showOpMsg(onlineRst);
                 break;
             default:

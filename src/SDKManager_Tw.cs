@@ -247,10 +247,12 @@ public class SDKManager_Tw : MonoBehaviour
     /// </summary>
     public void setGameParams()
     {
-        var javaPackage = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-        var activity = javaPackage.GetStatic<AndroidJavaObject>("currentActivity");
-        string ver = PlayerPrefs.GetInt(E_LOCAL_DATA.ver.ToString()).ToString();
-        activity.Call<string>("setGameParams", ver, MyPlayerInfo.Instance().Account, " Level:" + GameInfo.Instance().LevelID);
+        using (var javaPackage = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+        using (var activity = javaPackage.GetStatic<AndroidJavaObject>("currentActivity"))
+        {
+            string ver = PlayerPrefs.GetInt(E_LOCAL_DATA.ver.ToString()).ToString();
+            activity.Call<string>("setGameParams", ver, MyPlayerInfo.Instance().Account, " Level:" + GameInfo.Instance().LevelID);
+        }
     }
 
 

@@ -92,6 +92,8 @@ public class PicLoadManager
         for (int i = 0; i < serverItems.Length; i++)
         {
             mServerItem = serverItems[i];
+            if (mServerItem == null)
+                continue;
             // Defaults to needing an update so server items without a local match, or with no
             // local config at all, are fetched.
             mServerItem.needUpdate = true;
@@ -100,7 +102,7 @@ public class PicLoadManager
                 for (int j = 0; j < nativeItems.Length; j++)
                 {
                     mNativeItem = nativeItems[j];
-                    if (mServerItem.reurl == mNativeItem.reurl)
+                    if (mNativeItem != null && mServerItem.reurl == mNativeItem.reurl)
                     {
                         if (mServerItem.ver != mNativeItem.ver)
                         {

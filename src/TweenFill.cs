@@ -11,7 +11,7 @@ public class TweenFill : UITweener
 
 	public UISprite cachedSprite { get { if (_sprite == null) _sprite = GetComponent<UISprite>(); return _sprite; } }
 
-	public float value { get { return cachedSprite.fillAmount; } set { cachedSprite.fillAmount = value; } }
+	public float value { get { return cachedSprite != null ? cachedSprite.fillAmount : 0f; } set { if (cachedSprite != null) cachedSprite.fillAmount = value; } }
 
 	/// <summary>
 	/// Linear blend, e.g. from 1, to 0, factor 0.25 gives 0.75.

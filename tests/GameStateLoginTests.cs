@@ -94,8 +94,9 @@ public class GameStateLoginTests : Scene
         RunUntil(() => msgBox.text == "The account does not exist.");
 
         GUIGlobalEventHandler.Instance().OnStartBtnClick(string.Empty, string.Empty);
-        Run(0.5f);
+        Run(9f);
         Assert.Equal(2, Received("CGLoginReq"));
+        Assert.False(ComponentSingleton<UILoadingUI>.Ins.gameObject.activeSelf);
     }
 
     [Fact]

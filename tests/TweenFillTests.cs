@@ -17,5 +17,9 @@ public class TweenFillTests : Scene
         TweenFill.Begin(sprite, 0f, 2f);
         Assert.Equal(1f, sprite.fillAmount);
         Assert.False(tween.enabled);
+
+        // On a widget that is no sprite the tween runs without a fill to move.
+        new GameObject("Label").AddComponent<UIWidget>().gameObject.AddComponent<TweenFill>();
+        Run(0.1f);
     }
 }
