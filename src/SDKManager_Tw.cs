@@ -114,7 +114,7 @@ public class SDKManager_Tw : MonoBehaviour
     /// <summary>
     /// 打开支付对话框
     /// </summary>
-    public void Pay(string pi, int price)
+    public void Pay(string productId, int price)
     {
         string roleId = MyPlayerInfo.Instance().RoleID.ToString();
         string serverId = GameInfo.Instance().SERVER_GROUP_ID.ToString();
@@ -125,7 +125,6 @@ public class SDKManager_Tw : MonoBehaviour
         //     "serverId": your serverId,
         //     "productId":productid
         // }
-        string productId = pi;
         Hashtable ht = new Hashtable();
         ht.Add("roleId", roleId);
         ht.Add("serverId", serverId);

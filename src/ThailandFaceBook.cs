@@ -488,9 +488,9 @@ public class ThailandFaceBook : MonoBehaviour
                 {
                     var bs = new Byte[250];
                     Array.Copy(bytes, i * 250, bs, 0, 250);
-                    string signature2 = System.Text.Encoding.UTF8.GetString(bs);
+                    string orderinfo2 = System.Text.Encoding.UTF8.GetString(bs);
                     var msg = new CGPIPGoogleOrderInfo();
-                    msg.orderInfo = signature2;
+                    msg.orderInfo = orderinfo2;
                     NetworkProxy.SendMsg(msg, false, true);
                 }
             }
@@ -574,9 +574,9 @@ public class ThailandFaceBook : MonoBehaviour
     {
 
         // The numeric value of the enum is what the native side receives, not its name.
-        string url = ((int)actionType).ToString();
+        string actionTypeValue = ((int)actionType).ToString();
 
-        Call("SendThailandData", url);
+        Call("SendThailandData", actionTypeValue);
     }
     public IEnumerator SendHttpData(string url)
     {
