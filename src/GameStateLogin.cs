@@ -214,7 +214,7 @@ public class GameStateLogin : GameStateBase
         if (lastServerIdx <= 0)
         {
             int recommendSrvId =  AssetBundleHelper.getRecommendServerIndex();
-            if (AssetBundleHelper.getRecommendServerIndex() > 0)
+            if (recommendSrvId > 0)
             {
                 ServerListItemConfig item1 = null;
                 for (int e = 0; e < m_serverList.Length; e++)
@@ -343,10 +343,6 @@ public class GameStateLogin : GameStateBase
         byte[] pwd = System.Text.Encoding.ASCII.GetBytes(m_hashedPwd);
         MsgHead.SimpleCrypt(pwd, randStr1, randStr2, ref Chk.chkStr);
 
-
-        byte[] tmpPwd = new byte[34];
-        System.Array.Clear(tmpPwd, 0, tmpPwd.Length);
-        MsgHead.SimpleCrypt(pwd, randStr2, randStr1, ref tmpPwd);
 
         GameDirector.Instance().Network.SendMessage(Chk);
     }
@@ -665,9 +661,6 @@ public class GameStateLogin : GameStateBase
     {
         ComponentSingleton<UILoadingUI>.Ins.Show();
         m_loginElapsedTime = 0;
-
-        int ipDomainIdx = 0;
-        ipDomainIdx = Defines.SERVER_IP.IndexOf('\r');
 
         bool isConnect = GameDirector.Instance().Network.Connect(Defines.SERVER_IP, Defines.SERVER_PORT);
         PlayerPrefs.SetString(E_LOCAL_DATA.server_url.ToString(), Defines.SERVER_IP);

@@ -271,7 +271,7 @@ public class SDKManager_Tw : MonoBehaviour
     {
         // The first character is a flag, "1" meaning true, and the rest is text; an empty string
         // throws.
-        bool b = ((content.Substring(0, 1) == "1") ? true : false);
+        bool b = content.Substring(0, 1) == "1";
         string txt = content.Substring(1);
         Logger.Log("informUnity isE:" + b + " h:" + txt);
     }

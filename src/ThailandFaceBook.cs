@@ -215,7 +215,7 @@ public class ThailandFaceBook : MonoBehaviour
         string accname = MyPlayerInfo.Instance().Account;
         ht.Add("roleId", roleId);
         ht.Add("account", accname);
-        ht.Add("productId", item.ToString());
+        ht.Add("productId", item);
         ht.Add("MoneyType", MoneyType);
         ht.Add("MoneyCount", MoneyCount);
         string data = React.JsonSerializer.Encode(ht);
@@ -598,8 +598,6 @@ public class ThailandFaceBook : MonoBehaviour
     /// <param name="Playerlevel"></param>
     public void UpgradeLevel(int Playerlevel)
     {
-        string level = Playerlevel.ToString();
-        Call("UpgradeLevel", level);
-        level = null;
+        Call("UpgradeLevel", Playerlevel.ToString());
     }
 }

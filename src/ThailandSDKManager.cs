@@ -60,8 +60,8 @@ public class ThailandSDKManager : MonoBehaviour
         // Bit 0 turns on debug and bit 1 sandbox, e.g. 3 turns on both and 2 only sandbox.
         // Non-numeric content throws.
         int num = int.Parse(content);
-        AppsFlyer.setIsDebug(((num & 1) == 1 ? true : false));
-        AppsFlyer.setIsSandbox((((num & 2) >= 2) ? true : false));
+        AppsFlyer.setIsDebug((num & 1) == 1);
+        AppsFlyer.setIsSandbox((num & 2) >= 2);
     }
 
     /// <summary>
