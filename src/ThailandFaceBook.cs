@@ -215,7 +215,7 @@ public class ThailandFaceBook : MonoBehaviour
         string accname = MyPlayerInfo.Instance().Account;
         ht.Add("roleId", roleId);
         ht.Add("account", accname);
-        ht.Add("productId", item);
+        ht.Add("productId", item.ToString());
         ht.Add("MoneyType", MoneyType);
         ht.Add("MoneyCount", MoneyCount);
         string data = React.JsonSerializer.Encode(ht);
